@@ -67,7 +67,8 @@ class Program
         var level1 = parts[0];
         var level2 = parts[1];
         // Quotes already preceded by a backslash are left alone so they are not escaped twice.
-        var value = Regex.Replace(pair.Value, @"(?<!\\)'", @"\'");
+        // Line breaks are escaped, as a single-quoted string literal cannot hold them.
+        var value = Regex.Replace(pair.Value, @"(?<!\\)'", @"\'").Replace("\r", @"\r").Replace("\n", @"\n");
         var valueWithQuotes = "'" + value + "'";
 
         if (!result.ContainsKey(level1))

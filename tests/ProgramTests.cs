@@ -47,6 +47,7 @@ public class ProgramTests
     File.WriteAllText(Path.Combine(bo, "Labels.fr.resx"), Resx(
       Data("Menu.Accueil", "Accueil"),
       Data("Erreur.Message", "L'accès"),
+      Data("Erreur.Detail", "Ligne 1\r\nLigne 2"),
       Data("Titre", "Sans point"),
       Data("Menu.Aide.Detail", "Premier"),
       Data("Menu.Aide", "Second")));
@@ -59,7 +60,7 @@ public class ProgramTests
       Directory.GetFiles(front).Select(Path.GetFileName).OrderBy(x => x, StringComparer.Ordinal));
     Assert.Equal(
       "export const labelsfr = {\n  Menu: {\n    Accueil: 'Accueil',\n    Aide: 'Premier',\n  },\n" +
-      "  Erreur: {\n    Message: 'L\\'accès',\n  },\n};\n",
+      "  Erreur: {\n    Message: 'L\\'accès',\n    Detail: 'Ligne 1\\nLigne 2',\n  },\n};\n",
       File.ReadAllText(Path.Combine(front, "labelsfr.ts")));
     Assert.Equal("export const errors = {\n  Erreur: {\n    Deja: 'L\\'erreur',\n  },\n};\n",
       File.ReadAllText(Path.Combine(front, "errors.ts")));
