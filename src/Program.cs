@@ -30,7 +30,7 @@ class Program
         // Replacing the name across the whole path also strips the dots from any folder part
         // holding the same text. The result keeps the file name equal to the constant name:
         // "Labels.fr.resx" becomes "labelsfr.ts", which exports labelsfr.
-        MiseAJourConstantes(constantesFilePath.Replace(resourceFileName, resourceFileName.Replace(".", "")), resxFilePath, constantName);
+        MiseAJourConstantes(constantesFilePath.Replace(resourceFileName, constantName), resxFilePath, constantName);
       }
     }
     else
